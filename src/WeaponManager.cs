@@ -773,7 +773,7 @@ public class WeaponManager : Photon.PunBehaviour, IPunObservable
     {
         if (weaponHolder.childCount!=0)
         {
-          if(weaponHolder.GetChild(0).GetComponent<WeaponGraphics>().currentMirror!=mirrorType.EMPTY)
+          if(weaponHolder.GetChild(0).GetComponent<WeaponGraphics>().currentMirror!=0)
             {
                 if(weaponHolder.GetChild(0).GetComponent<WeaponGraphics>().MirrorPoint.childCount==0)
                         {      

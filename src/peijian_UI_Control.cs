@@ -25,7 +25,7 @@ public class peijian_UI_Control : MonoBehaviour,IBeginDragHandler,IDragHandler,I
     Transform commonParent;
 
     /// <summary>
-    /// Set only in OnBeginDrag. A gun whose pack entry is Weapon.None is skipped, so the field
+    /// Set only in OnBeginDrag. A gun whose pack entry is weaponLibrary.weaponname.EMPTY is skipped, so the field
     /// keeps whatever value it had before.
     /// </summary>
     WeaponGraphics gun1, gun2;
@@ -52,13 +52,13 @@ public class peijian_UI_Control : MonoBehaviour,IBeginDragHandler,IDragHandler,I
         if (GetComponentInParent<PlayerUI>().getWeaponManagerComponent().NumPlayerChoose == 1)
         {
             // num = 1，目前使用武器为武器1
-            if (GetComponentInParent<PlayerUI>().getPackComponent().weapon_1 != Weapon.None)
+            if (GetComponentInParent<PlayerUI>().getPackComponent().weapon_1 != weaponLibrary.weaponname.EMPTY)
             {
                 // The weapon in hand is read from GetCurrentGraphics. A gun that is not in hand is
                 // read from the first child of its backHolder entry: index 0 for weapon 1, index 1
                 // for weapon 2.
                 gun1 = GetComponentInParent<PlayerUI>().getWeaponManagerComponent().GetCurrentGraphics();
-                if (GetComponentInParent<PlayerUI>().getPackComponent().weapon_2 != Weapon.None)
+                if (GetComponentInParent<PlayerUI>().getPackComponent().weapon_2 != weaponLibrary.weaponname.EMPTY)
                 {
                     // Weapon 2 is looked up only when weapon 1 exists.
                     gun2 = GetComponentInParent<PlayerUI>().getWeaponManagerComponent().backHolder[1].GetChild(0).GetComponent<WeaponGraphics>();
@@ -67,12 +67,12 @@ public class peijian_UI_Control : MonoBehaviour,IBeginDragHandler,IDragHandler,I
         }
         else if (GetComponentInParent<PlayerUI>().getWeaponManagerComponent().NumPlayerChoose == 2)
         {
-            if (GetComponentInParent<PlayerUI>().getPackComponent().weapon_2 != Weapon.None)
+            if (GetComponentInParent<PlayerUI>().getPackComponent().weapon_2 != weaponLibrary.weaponname.EMPTY)
             {
                 // The same lookup with the roles swapped: weapon 2 is in hand, and weapon 1 comes
                 // from backHolder[0].
                 gun2 = GetComponentInParent<PlayerUI>().getWeaponManagerComponent().GetCurrentGraphics();
-                if (GetComponentInParent<PlayerUI>().getPackComponent().weapon_1 != Weapon.None)
+                if (GetComponentInParent<PlayerUI>().getPackComponent().weapon_1 != weaponLibrary.weaponname.EMPTY)
                 {
                     gun1 = GetComponentInParent<PlayerUI>().getWeaponManagerComponent().backHolder[0].GetChild(0).GetComponent<WeaponGraphics>();
                 }
@@ -81,10 +81,10 @@ public class peijian_UI_Control : MonoBehaviour,IBeginDragHandler,IDragHandler,I
         else
         {
             // Neither weapon is chosen, so both guns are read from their back holders.
-            if (GetComponentInParent<PlayerUI>().getPackComponent().weapon_1 != Weapon.None)
+            if (GetComponentInParent<PlayerUI>().getPackComponent().weapon_1 != weaponLibrary.weaponname.EMPTY)
             {
                 gun1 = GetComponentInParent<PlayerUI>().getWeaponManagerComponent().backHolder[0].GetChild(0).GetComponent<WeaponGraphics>();
-                if (GetComponentInParent<PlayerUI>().getPackComponent().weapon_2 != Weapon.None)
+                if (GetComponentInParent<PlayerUI>().getPackComponent().weapon_2 != weaponLibrary.weaponname.EMPTY)
                 {
                     gun2 = GetComponentInParent<PlayerUI>().getWeaponManagerComponent().backHolder[1].GetChild(0).GetComponent<WeaponGraphics>();
                 }
@@ -241,7 +241,7 @@ public class peijian_UI_Control : MonoBehaviour,IBeginDragHandler,IDragHandler,I
             {
                 // An accessory with onlyWeapon set fits only that exact weapon. Otherwise it must
                 // share its typeName with the gun's thingsName.
-                if(((GameObject)Resources.Load(objname)).GetComponent<Accessories_Base>().onlyWeapon != Weapon.None)
+                if(((GameObject)Resources.Load(objname)).GetComponent<Accessories_Base>().onlyWeapon != weaponLibrary.weaponname.EMPTY)
                 {
                     if (((GameObject)Resources.Load(objname)).GetComponent<Accessories_Base>().onlyWeapon == gun1.pickUpObj.GetComponent<PickUpObj>().weaponname)
                     {
@@ -334,7 +334,7 @@ public class peijian_UI_Control : MonoBehaviour,IBeginDragHandler,IDragHandler,I
             // accessory, and gun 2 gets the new one.
             if (gun2.CanUseQian && ((GameObject)Resources.Load(objname)).GetComponent<Accessories_Base>().position == 1)
             {
-                if (((GameObject)Resources.Load(objname)).GetComponent<Accessories_Base>().onlyWeapon != Weapon.None)
+                if (((GameObject)Resources.Load(objname)).GetComponent<Accessories_Base>().onlyWeapon != weaponLibrary.weaponname.EMPTY)
                 {
                     if (((GameObject)Resources.Load(objname)).GetComponent<Accessories_Base>().onlyWeapon == gun2.pickUpObj.GetComponent<PickUpObj>().weaponname)
                     {
@@ -423,7 +423,7 @@ public class peijian_UI_Control : MonoBehaviour,IBeginDragHandler,IDragHandler,I
             // a number.
             if (gun1.CanUseZhong && ((GameObject)Resources.Load(objname)).GetComponent<Accessories_Base>().position == 2)
             {
-                if (((GameObject)Resources.Load(objname)).GetComponent<Accessories_Base>().onlyWeapon != Weapon.None)
+                if (((GameObject)Resources.Load(objname)).GetComponent<Accessories_Base>().onlyWeapon != weaponLibrary.weaponname.EMPTY)
                 {
                     if (((GameObject)Resources.Load(objname)).GetComponent<Accessories_Base>().onlyWeapon == gun1.pickUpObj.GetComponent<PickUpObj>().weaponname)
                     {
@@ -500,7 +500,7 @@ public class peijian_UI_Control : MonoBehaviour,IBeginDragHandler,IDragHandler,I
             if (gun2.CanUseZhong && ((GameObject)Resources.Load(objname)).tag == "Pickuppeijian"
                 && ((GameObject)Resources.Load(objname)).GetComponent<Accessories_Base>().position == 2)
             {
-                if (((GameObject)Resources.Load(objname)).GetComponent<Accessories_Base>().onlyWeapon != Weapon.None)
+                if (((GameObject)Resources.Load(objname)).GetComponent<Accessories_Base>().onlyWeapon != weaponLibrary.weaponname.EMPTY)
                 {
                     if (((GameObject)Resources.Load(objname)).GetComponent<Accessories_Base>().onlyWeapon == gun2.pickUpObj.GetComponent<PickUpObj>().weaponname)
                     {
@@ -574,7 +574,7 @@ public class peijian_UI_Control : MonoBehaviour,IBeginDragHandler,IDragHandler,I
             if (gun1.CanUseHou && ((GameObject)Resources.Load(objname)).tag == "Pickuppeijian"
                 && ((GameObject)Resources.Load(objname)).GetComponent<Accessories_Base>().position == 3)
             {
-                if (((GameObject)Resources.Load(objname)).GetComponent<Accessories_Base>().onlyWeapon != Weapon.None)
+                if (((GameObject)Resources.Load(objname)).GetComponent<Accessories_Base>().onlyWeapon != weaponLibrary.weaponname.EMPTY)
                 {
                     if (((GameObject)Resources.Load(objname)).GetComponent<Accessories_Base>().onlyWeapon == gun1.pickUpObj.GetComponent<PickUpObj>().weaponname)
                     {
@@ -647,7 +647,7 @@ public class peijian_UI_Control : MonoBehaviour,IBeginDragHandler,IDragHandler,I
             if (gun2.CanUseHou && ((GameObject)Resources.Load(objname)).tag == "Pickuppeijian"
                 && ((GameObject)Resources.Load(objname)).GetComponent<Accessories_Base>().position == 3)
             {
-                if (((GameObject)Resources.Load(objname)).GetComponent<Accessories_Base>().onlyWeapon != Weapon.None)
+                if (((GameObject)Resources.Load(objname)).GetComponent<Accessories_Base>().onlyWeapon != weaponLibrary.weaponname.EMPTY)
                 {
                     if (((GameObject)Resources.Load(objname)).GetComponent<Accessories_Base>().onlyWeapon == gun2.pickUpObj.GetComponent<PickUpObj>().weaponname)
                     {
