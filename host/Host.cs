@@ -174,6 +174,8 @@ OBJECT is an active object's name; NAME#2 is the second one of that name.";
             string path = Path(go.transform);
             if (go.GetComponent<Text>() is Text text && text.enabled)
                 output.WriteLine($"  {path}: \"{text.text}\"{(text.color.a < 1 ? $" alpha {text.color.a:0.##}" : "")}");
+            if (go.GetComponent<InputField>() is InputField field && field.enabled)
+                output.WriteLine($"  {path}: field \"{field.text}\"");
             if (go.GetComponent<Image>() is Image image && image.enabled)
             {
                 string extra = (image.fillAmount < 1 ? $" fill {image.fillAmount:0.##}" : "")

@@ -67,7 +67,7 @@ static class Project
 
         var ground = Node("Ground");
         ground.Box<BoxCollider>(new Vector3(0, -0.5f, 0), new Vector3(200, 1, 200));
-        Node("Wall", null, -4, 0, 0).Box<BoxCollider>(new Vector3(0, 2, 0), new Vector3(0.2f, 4, 20));
+        Node("Wall", null, -4, 0, 0).Box<BoxCollider>(new Vector3(0, 2, 0), new Vector3(1, 4, 20));
         var door = Node("Door", null, 1.2f, 0, 0);
         door.Add<OpenDoorBase>();
         Node("DoorPanel", door.transform).Tagged("door").Box<BoxCollider>(new Vector3(0, 1, 0), new Vector3(0.1f, 2, 1));

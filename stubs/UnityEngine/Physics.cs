@@ -142,6 +142,7 @@ namespace UnityEngine
 
     public static class Physics
     {
+        const float Friction = 0.6f;
         static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
         static Collider[] Colliders() => Engine.Objects.SelectMany(o => o.GetComponents<Collider>()).Where(c => c.Live).ToArray();
@@ -244,6 +245,10 @@ namespace UnityEngine
                     Vector3 n = push.normalized;
                     float into = Vector3.Dot(rb.velocity, n);
                     if (into < 0) rb.velocity -= n * into;
+                    // Friction slows what slides along the surface.
+                    Vector3 along = rb.velocity - n * Vector3.Dot(rb.velocity, n);
+                    float speed = along.magnitude;
+                    if (speed > 0) rb.velocity -= along * (Mathf.Clamp(Friction * 9.81f * dt / speed, 0f, 1f));
                 }
             }
 
