@@ -40,6 +40,10 @@ public abstract class GameTest
 
     protected static GameObject Find(string name) => Host.Find(name);
     protected static T Find<T>(string name) => Host.Find(name).GetComponent<T>();
+    /// <summary>The name the host's commands know this object by.</summary>
+    protected static string Handle(GameObject go) =>
+        go.name + "#" + (Engine.Objects.Where(o => o.activeInHierarchy && o.name == go.name).ToList().IndexOf(go) + 1);
+
     protected static Player Me => Host.LocalPlayer();
     protected static WeaponManager Weapons => Me.GetComponent<WeaponManager>();
 
