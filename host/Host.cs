@@ -32,7 +32,28 @@ public class Host
         Engine.LoadScene(0);
     }
 
-    void Print(string line) => output.WriteLine(line);
+    string lastLine;
+    int repeats;
+
+    // Like the console's Collapse: a line logged again and again is printed once, then counted.
+    void Print(string line)
+    {
+        if (line == lastLine)
+        {
+            repeats++;
+            return;
+        }
+        Flush();
+        output.WriteLine(line);
+        lastLine = line;
+    }
+
+    void Flush()
+    {
+        if (repeats > 0) output.WriteLine($"(the same {repeats} more time{(repeats > 1 ? "s" : "")})");
+        repeats = 0;
+        lastLine = null;
+    }
 
     public const string Help = @"frames N              run N frames (60 a second)
 press KEY             run one frame with KEY down (a KeyCode name, Fire1, Jump, Reload, Mouse0 or Mouse1)
@@ -105,6 +126,7 @@ OBJECT is an active object's name; NAME#2 is the second one of that name.";
         {
             output.WriteLine($"{line}: {e.Message}");
         }
+        Flush();
         return true;
     }
 

@@ -62,6 +62,8 @@ public class LobbyTests : GameTest
         Assert.Equal("Game", Scene);
         Run("frames 2");
         Assert.Equal("Player 2001", Me.name);
+        // Only a master puts the pickups down.
+        Assert.DoesNotContain(Engine.Objects, o => o.GetComponent<PickUpObj>() != null);
         NoErrors();
     }
 

@@ -36,6 +36,28 @@ public class WeaponTests : GameTest
     }
 
     [Fact]
+    public void APickupLookedAtGlowsUntilTheViewLeavesIt()
+    {
+        StartMatch();
+        var glow = Engine.Objects.First(o => o.GetComponent<PickUpObj>() != null).transform.GetChild(0).gameObject;
+        Run("frames 1");
+        Assert.True(glow.activeSelf);
+        Run("axis Mouse X 1", "frames 12", "axis Mouse X 0", "frames 2");
+        Assert.False(glow.activeSelf);
+        NoErrors();
+    }
+
+    [Fact]
+    public void AimingDuringASwitchCancelsIt()
+    {
+        StartMatch();
+        Run("press F", "frames 2", "press F", "frames 2", "press Alpha2", "frames 10", "press Mouse1", "frames 60");
+        Assert.Equal("hDragon(Clone)", Names(Weapons.weaponHolder));
+        Assert.False(Weapons.isSwitching);
+        NoErrors();
+    }
+
+    [Fact]
     public void FOnTheDoorOpensItAndAgainShutsIt()
     {
         StartMatch();

@@ -415,7 +415,9 @@ namespace StandIn
             catch (Exception e)
             {
                 while (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
-                Write($"{e.GetType().Name}: {e.Message}\n{e.StackTrace}", true);
+                // The script's own frames, as Unity's console shows them.
+                var stack = (e.StackTrace ?? "").Split('\n').Where(l => !l.Contains("System.Reflection") && !l.Contains("InvokeStub_"));
+                Write($"{e.GetType().Name}: {e.Message}\n{string.Join("\n", stack).TrimEnd()}", true);
             }
         }
 
