@@ -122,7 +122,7 @@ OBJECT is an active object's name; NAME#2 is the second one of that name.";
                     break;
             }
         }
-        catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException || e is InvalidOperationException)
+        catch (Exception e)
         {
             output.WriteLine($"{line}: {e.Message}");
         }

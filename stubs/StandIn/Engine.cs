@@ -29,8 +29,7 @@ namespace StandIn
         public static readonly Dictionary<Type, int> ExecutionOrder = new Dictionary<Type, int>();
         /// <summary>The project's layer table, by layer number.</summary>
         public static readonly string[] Layers = new string[32];
-        /// <summary>Everything logged, in order; errors and exceptions also go to Errors.</summary>
-        public static readonly List<string> Log = new List<string>();
+        /// <summary>Errors and exceptions logged so far; every line logged also goes to Logged.</summary>
         public static readonly List<string> Errors = new List<string>();
         public static event Action<string> Logged;
 
@@ -45,7 +44,6 @@ namespace StandIn
 
         public static void RegisterScene(int buildIndex, string name, Action build) => scenes[buildIndex] = (name, build);
         internal static int SceneIndex(string name) => scenes.First(s => s.Value.name == name).Key;
-        internal static bool HasScene(int index) => scenes.ContainsKey(index);
 
         /// <summary>Runs an editor-like build: objects made inside get Awake and OnEnable only once it ends,
         /// after their fields are set; those registered as prefabs never do.</summary>
@@ -77,7 +75,7 @@ namespace StandIn
             foreach (var go in objects.ToArray())
                 if (!go.destroyed && go.transform.parent == null) DestroyNow(go);
             objects.Clear(); behaviours.Clear(); destroyQueue.Clear(); coroutines.Clear(); invokes.Clear();
-            scenes.Clear(); built.Clear(); ExecutionOrder.Clear(); Log.Clear(); Errors.Clear();
+            scenes.Clear(); built.Clear(); ExecutionOrder.Clear(); Errors.Clear();
             Array.Clear(Layers);
             Logged = null;
             building = 0; pendingScene = -1; ActiveScene = -1; fixedClock = 0; hovered = null;
@@ -423,7 +421,6 @@ namespace StandIn
 
         internal static void Write(string line, bool error)
         {
-            Log.Add(line);
             if (error) Errors.Add(line);
             Logged?.Invoke(line);
         }

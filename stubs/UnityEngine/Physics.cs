@@ -125,7 +125,6 @@ namespace UnityEngine
     {
         public Collider collider { get; internal set; }
         public float distance { get; internal set; }
-        public Vector3 point { get; internal set; }
     }
 
     public struct ContactPoint
@@ -162,7 +161,7 @@ namespace UnityEngine
                 if (t < best && t <= maxDistance)
                 {
                     best = t;
-                    hitInfo = new RaycastHit { collider = c, distance = t, point = origin + dir * t };
+                    hitInfo = new RaycastHit { collider = c, distance = t };
                 }
             }
             return hitInfo.collider != null;

@@ -60,7 +60,6 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static void Log(object message) => Engine.Write(message?.ToString(), false);
         public static void LogWarning(object message) => Engine.Write("Warning: " + message, false);
         public static void LogError(object message) => Engine.Write("Error: " + message, true);
     }
