@@ -456,7 +456,6 @@ namespace StandIn
                 {
                     WaitForSeconds _ => Time.time >= c.resumeAt - 1e-6,
                     AsyncOperation op => op.isDone,
-                    Coroutine inner => inner.done,
                     _ => true
                 };
                 if (ready) Step(c);
