@@ -64,6 +64,7 @@ click OBJECT METHOD [ARG]   a button's call: a public method of a component on O
 drag OBJECT TARGET    drag a UI object onto another
 remote NAME           another player joins the room and spawns in the line of fire
 room NAME N           someone else's room for N players appears
+login NAME DATA       sign in as NAME, whose account data is DATA (such as kills=7;deaths=2)
 show                  what the screen shows
 help, quit
 OBJECT is an active object's name; NAME#2 is the second one of that name.";
@@ -108,6 +109,11 @@ OBJECT is an active object's name; NAME#2 is the second one of that name.";
                     break;
                 case "room":
                     if (RoomServer.OpenRoom(words[1], byte.Parse(words[2]), Project.GameScene) == null) output.WriteLine("that room name is taken");
+                    break;
+                case "login":
+                    AccountServer.SetData(words[1], string.Join(" ", words[2..]));
+                    UserAccountManager.IsLoggedIn = true;
+                    UserAccountManager.AplayerUsername = words[1];
                     break;
                 case "show":
                     Show();
@@ -190,6 +196,8 @@ OBJECT is an active object's name; NAME#2 is the second one of that name.";
             ShowPlayer(p);
         var loot = Engine.Objects.Where(o => o.activeInHierarchy && o.GetComponent<PickUpObj>() != null).Select(o => o.name.Replace("(Clone)", ""));
         if (loot.Any()) output.WriteLine("on the ground: " + string.Join(", ", loot));
+        foreach (var door in Engine.Objects.Select(o => o.GetComponent<OpenDoorBase>()).Where(d => d != null && d.gameObject.activeInHierarchy))
+            output.WriteLine($"door {door.name}: {(door.isOpened ? "open" : "shut")}, turned {Number(door.transform.localEulerAngles.y)}");
         // Every active UI Text and Image; images without art only when a bar's scale or fill says something.
         foreach (var go in Engine.Objects.Where(o => o.activeInHierarchy))
         {

@@ -107,9 +107,7 @@ public class LobbyTests : GameTest
     [Fact]
     public void TheAccountPanelShowsTheLoggedInUserAndTheirStats()
     {
-        AccountServer.SetData("ann", "kills=12;deaths=3");
-        UserAccountManager.IsLoggedIn = true;
-        UserAccountManager.AplayerUsername = "ann";
+        Run("login ann kills=12;deaths=3");
         ToLobby();
         Assert.Equal("ann", Find<Text>("accountName").text);
         Assert.Equal("12 kills", Find<Text>("killCount").text);
