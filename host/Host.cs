@@ -61,7 +61,7 @@ hold KEY / release KEY
 axis NAME VALUE       Horizontal, Vertical, Mouse X, Mouse Y, Mouse ScrollWheel
 text OBJECT VALUE     type into an InputField
 click OBJECT METHOD [ARG]   a button's call: a public method of a component on OBJECT
-drag OBJECT TARGET    drag a UI object onto another
+drag OBJECT [TARGET]  drag a UI object onto another, or onto empty space
 remote NAME           another player joins the room and spawns in the line of fire
 room NAME N           someone else's room for N players appears
 login NAME DATA       sign in as NAME, whose account data is DATA (such as kills=7;deaths=2)
@@ -101,7 +101,7 @@ OBJECT is an active object's name; NAME#2 is the second one of that name.";
                     break;
                 case "drag":
                     var dragged = Find(words[1]);
-                    var target = Find(words[2]);
+                    var target = words.Length > 2 ? Find(words[2]) : null;
                     Engine.Frame(() => EventSystem.Drag(dragged, target));
                     break;
                 case "remote":

@@ -230,15 +230,20 @@ public class PlayerUI : MonoBehaviour
         }
     }
     /// <summary>
-    /// Same scan as AwakeGrenade, matching the "medicine" tag.
+    /// Same scan as AwakeGrenade, matching the "medicine" tag, but run every frame: the slot is
+    /// hidden first, so medicine used up to a count of 0 leaves it hidden, and the count shown
+    /// follows the backpack.
     /// </summary>
     private void AwakeMedicine()
     {
+        hasMedicine = false;
+        medicine.transform.GetChild(0).gameObject.SetActive(false);
+        medicine.transform.GetChild(1).gameObject.SetActive(false);
         if (!hasMedicine)
         {
             foreach (KeyValuePair<string, int> obj in backpack.objDictionary)
             {
-                if ((Resources.Load(obj.Key) as GameObject).gameObject.tag == "medicine")
+                if ((Resources.Load(obj.Key) as GameObject).gameObject.tag == "medicine" && obj.Value > 0)
                 {
                     hasMedicine = true;
 

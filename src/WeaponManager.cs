@@ -230,7 +230,9 @@ public class WeaponManager : Photon.PunBehaviour, IPunObservable
                 {
                     if (isReloading == false && isSwitching == false)
                     {
-                        SwitchOther("0", 0, false);
+                        // 4 keeps both guns on the back with empty hands, so 1, 2 or 3 takes one
+                        // out again and no grenade is taken back by itself.
+                        SwitchOther("0", 4, false);
                     }
                 }
             }
@@ -258,6 +260,11 @@ public class WeaponManager : Photon.PunBehaviour, IPunObservable
                     grenadeList.Add(pair.Key);
                 }
             }
+        // The list shrinks when the last of a type is used, so the choice goes back to the first.
+        if (currentGrenade > grenadeList.Count - 1)
+        {
+            currentGrenade = 0;
+        }
 
         if (Input.GetAxis("Mouse ScrollWheel") < 0 && NumPlayerChoose == 3)
         {
@@ -477,10 +484,10 @@ public class WeaponManager : Photon.PunBehaviour, IPunObservable
             Destroy(weaponHolder.GetChild(0).gameObject);
             hasGrenade = false;
         }
+        NumPlayerChoose = num;
         if (ifTaken == true)
         {
             GameObject newweapon = Instantiate(Resources.Load(name) as GameObject, weaponHolder);
-            NumPlayerChoose = num;
             hasGrenade = true;
         }
     }
@@ -569,6 +576,7 @@ public class WeaponManager : Photon.PunBehaviour, IPunObservable
                     }
                     else
                     {
+                        GiveupWeapon(0);
                         pack.weapon_1 = name;
                         CmdEquipWeapon(weaponLibrary.instance.GetCurrentobj(name).name, 0);
 
@@ -610,6 +618,12 @@ public class WeaponManager : Photon.PunBehaviour, IPunObservable
         {
             gameManager.instance.InsObj(weaponHolder.GetChild(0).gameObject.GetComponent<WeaponGraphics>().pickUpObj.name, weaponHolder.position, weaponHolder.rotation, 0, 1);
             Destroy(weaponHolder.GetChild(0).gameObject);
+        }
+        // A gun put away with Q still holds its slot on the back, so that is the one replaced.
+        else if (backHolder[NumPlayerChoose - 1].childCount != 0)
+        {
+            gameManager.instance.InsObj(backHolder[NumPlayerChoose - 1].GetChild(0).gameObject.GetComponent<WeaponGraphics>().pickUpObj.name, weaponHolder.position, weaponHolder.rotation, 0, 1);
+            Destroy(backHolder[NumPlayerChoose - 1].GetChild(0).gameObject);
         }
 
         GameObject newweapon = Instantiate(Resources.Load(_weapon) as GameObject, weaponHolder.position, weaponHolder.rotation);
@@ -771,7 +785,7 @@ public class WeaponManager : Photon.PunBehaviour, IPunObservable
 
     void SetMirrorPart()
     {
-        if (weaponHolder.childCount!=0)
+        if (weaponHolder.childCount!=0 && hasGun)
         {
           if(weaponHolder.GetChild(0).GetComponent<WeaponGraphics>().currentMirror!=0)
             {

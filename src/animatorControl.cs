@@ -69,9 +69,9 @@ public class animatorControl : MonoBehaviour
         float ani_input = Mathf.Max(Mathf.Abs(ani_y), Mathf.Abs(ani_x));//设置权重
 
         // Damping of 0.05s smooths the parameter toward the target rather than snapping.
-        animator.SetFloat("inputdrive", ani_input, 1f, 0.05f);//输入mix
-        animator.SetFloat("xdrive", ani_x, 1f, 0.05f);//输入x
-        animator.SetFloat("ydrive", ani_y, 1f, 0.05f);//输入y
+        animator.SetFloat("inputdrive", ani_input, 0.05f, Time.deltaTime);//输入mix
+        animator.SetFloat("xdrive", ani_x, 0.05f, Time.deltaTime);//输入x
+        animator.SetFloat("ydrive", ani_y, 0.05f, Time.deltaTime);//输入y
 
         // Order matters: Down_Part reads jump_control, which Jump_Part has just updated this
         // frame.
@@ -247,9 +247,9 @@ public class animatorControl : MonoBehaviour
         }
         else
         {
-            // hasThrow is cleared on release, so this waits until the "dun_renghou" state is
-            // reached.
-            if (throw_control == true && hasThrow == true)
+            // hasThrow is cleared once the "dun_renghou" state is reached; until then reng is
+            // already set, so the wait starts once per throw.
+            if (throw_control == true && hasThrow == true && !animator.GetBool("reng"))
             {
                 animator.SetBool("reng", true);
                 StartCoroutine(throwWait());

@@ -82,7 +82,7 @@ public class gameManager : Photon.PunBehaviour {
 
                 PhotonNetwork.InstantiateSceneObject("chuizhiwoba", weaponPickupTransform[2].position, weaponPickupTransform[2].rotation, 0, null);
                 PhotonNetwork.InstantiateSceneObject("bulletBox_base9", weaponPickupTransform[2].position, weaponPickupTransform[2].rotation, 0, null);
-                PhotonNetwork.InstantiateSceneObject("bulletBox_base9", weaponPickupTransform[2].position, weaponPickupTransform[3].rotation, 0, null);
+                PhotonNetwork.InstantiateSceneObject("bulletBox_base9", weaponPickupTransform[2].position, weaponPickupTransform[2].rotation, 0, null);
 
                 PhotonNetwork.InstantiateSceneObject("shoulei", weaponPickupTransform[3].position, weaponPickupTransform[3].rotation, 0, null);
                 PhotonNetwork.InstantiateSceneObject("shoulei", weaponPickupTransform[3].position, weaponPickupTransform[3].rotation, 0, null);

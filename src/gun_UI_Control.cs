@@ -47,7 +47,7 @@ public class gun_UI_Control : MonoBehaviour,IBeginDragHandler,IDragHandler,IEndD
     {
         // Drop targets are found by GameObject name, so renaming slots or icons in the scene
         // breaks dropping.
-        if (eventData.pointerCurrentRaycast.gameObject.name == "qiang1" || eventData.pointerCurrentRaycast.gameObject.name == "qiang2")
+        if (eventData.pointerCurrentRaycast.gameObject?.name == "qiang1" || eventData.pointerCurrentRaycast.gameObject?.name == "qiang2")
         {
             if (eventData.pointerCurrentRaycast.gameObject.name == "qiang1")
             {
@@ -72,7 +72,7 @@ public class gun_UI_Control : MonoBehaviour,IBeginDragHandler,IDragHandler,IEndD
             GetComponentInParent<PlayerUI>().getWeaponManagerComponent().UISwitchWeapon();
             PackToLook.ToUpdate = true;
         }
-        else if (eventData.pointerCurrentRaycast.gameObject.name == "gun_Image(Clone)")
+        else if (eventData.pointerCurrentRaycast.gameObject?.name == "gun_Image(Clone)")
         {
             transform.SetParent(eventData.pointerCurrentRaycast.gameObject.transform.parent);
             GetComponent<RectTransform>().DOAnchorPos(new Vector2(0, 0), 0.2f);
@@ -88,7 +88,7 @@ public class gun_UI_Control : MonoBehaviour,IBeginDragHandler,IDragHandler,IEndD
             PackToLook.ToUpdate = true;
         }
         //扔掉物品
-        else if (eventData.pointerCurrentRaycast.gameObject.name == "playerUI")
+        else if (eventData.pointerCurrentRaycast.gameObject?.name == "playerUI")
         {
             // Dropping on the background discards the weapon; pos-1 converts to a 0-based index.
             GetComponentInParent<PlayerUI>().getWeaponManagerComponent().GiveupWeapon(pos-1);
@@ -97,7 +97,7 @@ public class gun_UI_Control : MonoBehaviour,IBeginDragHandler,IDragHandler,IEndD
         }
         else
         {
-            // Any other target returns the icon to its original slot.
+            // Any other target, or none, returns the icon to its original slot.
             transform.SetParent(commonParent);
             GetComponent<RectTransform>().DOAnchorPos(new Vector2(0,0), 0.2f);
             GetComponent<CanvasGroup>().blocksRaycasts = true;

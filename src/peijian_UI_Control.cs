@@ -58,11 +58,11 @@ public class peijian_UI_Control : MonoBehaviour,IBeginDragHandler,IDragHandler,I
                 // read from the first child of its backHolder entry: index 0 for weapon 1, index 1
                 // for weapon 2.
                 gun1 = GetComponentInParent<PlayerUI>().getWeaponManagerComponent().GetCurrentGraphics();
-                if (GetComponentInParent<PlayerUI>().getPackComponent().weapon_2 != weaponLibrary.weaponname.EMPTY)
-                {
-                    // Weapon 2 is looked up only when weapon 1 exists.
-                    gun2 = GetComponentInParent<PlayerUI>().getWeaponManagerComponent().backHolder[1].GetChild(0).GetComponent<WeaponGraphics>();
-                }
+            }
+            if (GetComponentInParent<PlayerUI>().getPackComponent().weapon_2 != weaponLibrary.weaponname.EMPTY)
+            {
+                // Weapon 2 is looked up whether or not weapon 1 exists.
+                gun2 = GetComponentInParent<PlayerUI>().getWeaponManagerComponent().backHolder[1].GetChild(0).GetComponent<WeaponGraphics>();
             }
         }
         else if (GetComponentInParent<PlayerUI>().getWeaponManagerComponent().NumPlayerChoose == 2)
@@ -72,10 +72,10 @@ public class peijian_UI_Control : MonoBehaviour,IBeginDragHandler,IDragHandler,I
                 // The same lookup with the roles swapped: weapon 2 is in hand, and weapon 1 comes
                 // from backHolder[0].
                 gun2 = GetComponentInParent<PlayerUI>().getWeaponManagerComponent().GetCurrentGraphics();
-                if (GetComponentInParent<PlayerUI>().getPackComponent().weapon_1 != weaponLibrary.weaponname.EMPTY)
-                {
-                    gun1 = GetComponentInParent<PlayerUI>().getWeaponManagerComponent().backHolder[0].GetChild(0).GetComponent<WeaponGraphics>();
-                }
+            }
+            if (GetComponentInParent<PlayerUI>().getPackComponent().weapon_1 != weaponLibrary.weaponname.EMPTY)
+            {
+                gun1 = GetComponentInParent<PlayerUI>().getWeaponManagerComponent().backHolder[0].GetChild(0).GetComponent<WeaponGraphics>();
             }
         }
         else
@@ -84,10 +84,10 @@ public class peijian_UI_Control : MonoBehaviour,IBeginDragHandler,IDragHandler,I
             if (GetComponentInParent<PlayerUI>().getPackComponent().weapon_1 != weaponLibrary.weaponname.EMPTY)
             {
                 gun1 = GetComponentInParent<PlayerUI>().getWeaponManagerComponent().backHolder[0].GetChild(0).GetComponent<WeaponGraphics>();
-                if (GetComponentInParent<PlayerUI>().getPackComponent().weapon_2 != weaponLibrary.weaponname.EMPTY)
-                {
-                    gun2 = GetComponentInParent<PlayerUI>().getWeaponManagerComponent().backHolder[1].GetChild(0).GetComponent<WeaponGraphics>();
-                }
+            }
+            if (GetComponentInParent<PlayerUI>().getPackComponent().weapon_2 != weaponLibrary.weaponname.EMPTY)
+            {
+                gun2 = GetComponentInParent<PlayerUI>().getWeaponManagerComponent().backHolder[1].GetChild(0).GetComponent<WeaponGraphics>();
             }
         }
 
@@ -111,6 +111,12 @@ public class peijian_UI_Control : MonoBehaviour,IBeginDragHandler,IDragHandler,I
 
     public void OnEndDrag(PointerEventData eventData)
     {
+        // With no UI object under the pointer, the icon goes back.
+        if (eventData.pointerCurrentRaycast.gameObject == null)
+        {
+            GoBack();
+            return;
+        }
         // Dropping on the backpack area clears the slot the icon came from, returns one item to
         // the pack count and removes the icon. A drag that began in the backpack matches no slot
         // name, so it clears nothing.

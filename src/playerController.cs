@@ -151,7 +151,7 @@ public class playerController : MonoBehaviour
             _vel = fixedVelocity;
             _speedCtrl = 0;
         }
-        CamAnim.SetFloat("speed", _speedCtrl, 1, 0.05f);
+        CamAnim.SetFloat("speed", _speedCtrl, 1, Time.deltaTime);
         // Only the z component of the world-space velocity feeds the shake speed.
         motor.ApplyCamShakeSpeed(_vel.z);
         motor.Move(_vel);

@@ -68,11 +68,17 @@ public class playerShoot : Photon.PunBehaviour
     }
     void Update()
     {
-        // While a menu or the backpack view is open, no input is processed at all, including
-        // releasing Fire1.
+        // While a menu or the backpack view is open, no input is processed but the release of
+        // Fire1, so a held automatic fire or grenade does not go on behind the menu.
         if (PauseMenu.IsOn 
             || PlayerUI.isLookingPack)
         {
+            if (Input.GetButtonUp("Fire1"))
+            {
+                CancelInvoke("Shoot");
+                isShooting = false;
+                isThrowing = false;
+            }
             return;
         }
 
@@ -170,8 +176,7 @@ public class playerShoot : Photon.PunBehaviour
         }
         else if (Input.GetButtonUp("Fire1"))
         {
-            // Release cancels the repeat; if the release happens while input is blocked, the
-            // repeat keeps going.
+            // Release cancels the repeat, also while a menu blocks the rest of the input.
             CancelInvoke("Shoot");
             isShooting = false;
         }

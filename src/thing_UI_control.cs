@@ -54,13 +54,11 @@ public class thing_UI_control : MonoBehaviour,IBeginDragHandler,IEndDragHandler,
             if (GetComponentInParent<PlayerUI>().getPackComponent().weapon_1 != weaponLibrary.weaponname.EMPTY)
             {
                 gun1 = GetComponentInParent<PlayerUI>().getWeaponManagerComponent().GetCurrentGraphics();
+            }
+            if (GetComponentInParent<PlayerUI>().getPackComponent().weapon_2 != weaponLibrary.weaponname.EMPTY)
+            {
 
-                if (GetComponentInParent<PlayerUI>().getPackComponent().weapon_2 != weaponLibrary.weaponname.EMPTY)
-                {
-
-                    gun2 = GetComponentInParent<PlayerUI>().getWeaponManagerComponent().backHolder[1].GetChild(0).GetComponent<WeaponGraphics>();
-
-                }
+                gun2 = GetComponentInParent<PlayerUI>().getWeaponManagerComponent().backHolder[1].GetChild(0).GetComponent<WeaponGraphics>();
 
             }
         }
@@ -70,14 +68,13 @@ public class thing_UI_control : MonoBehaviour,IBeginDragHandler,IEndDragHandler,
             if (GetComponentInParent<PlayerUI>().getPackComponent().weapon_2 != weaponLibrary.weaponname.EMPTY)
             {
                 gun2 = GetComponentInParent<PlayerUI>().getWeaponManagerComponent().GetCurrentGraphics();
+            }
 
+            if (GetComponentInParent<PlayerUI>().getPackComponent().weapon_1 != weaponLibrary.weaponname.EMPTY)
+            {
 
-                if (GetComponentInParent<PlayerUI>().getPackComponent().weapon_1 != weaponLibrary.weaponname.EMPTY)
-                {
+                gun1 = GetComponentInParent<PlayerUI>().getWeaponManagerComponent().backHolder[0].GetChild(0).GetComponent<WeaponGraphics>();
 
-                    gun1 = GetComponentInParent<PlayerUI>().getWeaponManagerComponent().backHolder[0].GetChild(0).GetComponent<WeaponGraphics>();
-
-                }
             }
 
         }
@@ -87,14 +84,13 @@ public class thing_UI_control : MonoBehaviour,IBeginDragHandler,IEndDragHandler,
             if (GetComponentInParent<PlayerUI>().getPackComponent().weapon_1 != weaponLibrary.weaponname.EMPTY)
             {
                 gun1 = GetComponentInParent<PlayerUI>().getWeaponManagerComponent().backHolder[0].GetChild(0).GetComponent<WeaponGraphics>();
+            }
 
+            if (GetComponentInParent<PlayerUI>().getPackComponent().weapon_2 != weaponLibrary.weaponname.EMPTY)
+            {
 
-                if (GetComponentInParent<PlayerUI>().getPackComponent().weapon_2 != weaponLibrary.weaponname.EMPTY)
-                {
+                gun2 = GetComponentInParent<PlayerUI>().getWeaponManagerComponent().backHolder[1].GetChild(0).GetComponent<WeaponGraphics>();
 
-                    gun2 = GetComponentInParent<PlayerUI>().getWeaponManagerComponent().backHolder[1].GetChild(0).GetComponent<WeaponGraphics>();
-
-                }
             }
 
         }
@@ -127,6 +123,12 @@ public class thing_UI_control : MonoBehaviour,IBeginDragHandler,IEndDragHandler,
     /// </summary>
     public void OnEndDrag(PointerEventData eventData)
     {
+        // With no UI object under the pointer, the card goes back.
+        if (eventData.pointerCurrentRaycast.gameObject == null)
+        {
+            GoBack();
+            return;
+        }
         // Landing on another card's "bg" swaps the two: this card moves into that card's cell and
         // the hit object moves into this card's old cell.
         if(eventData.pointerCurrentRaycast .gameObject.name== "bg")

@@ -171,6 +171,37 @@ public class BackpackTests : GameTest
     }
 
     [Fact]
+    public void WithTheFirstGunDroppedAttachmentsStillGoOnAndOffTheSecond()
+    {
+        OpenPack("qiangtuo");
+        Run("press G", "frames 2");
+        Run($"drag {Card("qiangtuo")} tuo2", "frames 2");
+        Assert.Equal("qiangtuo", Gun2.currentAccessoriesHou.selfName);
+        Run("drag peijian(Clone) things_bg", "frames 2");
+        Assert.Null(Gun2.currentAccessoriesHou);
+        Assert.Equal(1, Pack["qiangtuo"]);
+        NoErrors();
+    }
+
+    [Fact]
+    public void IconsAndCardsDroppedOnEmptySpaceGoBack()
+    {
+        OpenPack("4beijing");
+        Run($"drag {Card("4beijing")} jing1", "frames 2");
+        var card = Find(Card("bullet_45"));
+        var cell = card.transform.parent;
+        Run($"drag {Card("bullet_45")}", "frames 1");
+        Assert.Same(cell, card.transform.parent);
+        var scope = Find("peijian(Clone)");
+        Run("drag peijian(Clone)", "frames 1");
+        Assert.Equal(("jing1", 4), (scope.transform.parent.name, Gun1.currentMirror));
+        var icon = Find(Icon("qiang1"));
+        Run($"drag {Icon("qiang1")}", "frames 1");
+        Assert.Equal("qiang1", icon.transform.parent.name);
+        NoErrors();
+    }
+
+    [Fact]
     public void RecoilIsRecomputedFromTheFittedAttachments()
     {
         OpenPack("xiaoyanqi");

@@ -9,11 +9,6 @@ public class GrenadeTests : GameTest
     static int Count(string key) => Weapons.pack.objDictionary[key];
     static int Effects(string name) => Engine.Objects.Count(o => o.name == name + "(Clone)");
 
-    /// <summary>While a grenade is in the hand, WeaponManager.SetMirrorPart reads the holder's child as a
-    /// gun and throws each frame; that is the scripts' own and the only error here.</summary>
-    static void OnlyTheHeldGrenadeErrors() =>
-        Assert.All(Engine.Errors, e => Assert.Contains("WeaponManager.SetMirrorPart", e));
-
     void TakeGrenade()
     {
         StartMatch();
@@ -44,7 +39,7 @@ public class GrenadeTests : GameTest
         Assert.Equal(1f, Me.GetHealthPct());
         Run("frames 180");
         Assert.Equal(0, Effects("boomEffect"));
-        OnlyTheHeldGrenadeErrors();
+        NoErrors();
     }
 
     [Fact]
@@ -60,7 +55,35 @@ public class GrenadeTests : GameTest
         Assert.Equal(1, Effects("smokeEffect"));
         Run("frames 60");
         Assert.Equal(0, Effects("smokeEffect"));
-        OnlyTheHeldGrenadeErrors();
+        NoErrors();
+    }
+
+    [Fact]
+    public void ThrowingTheLastOfTheChosenKindTakesTheFirstKindAgain()
+    {
+        TakeGrenade();
+        Run("axis Mouse ScrollWheel -1", "frames 1", "axis Mouse ScrollWheel 0", "frames 1");
+        for (int i = 0; i < 2; i++) Run("hold Fire1", "frames 5", "release Fire1", "frames 300");
+        Assert.Equal(0, Count("smoke_use"));
+        Assert.Equal(1, Weapons.weaponHolder.childCount);
+        Assert.Equal("shoulei_use(Clone)", Weapons.weaponHolder.GetChild(0).name);
+        Assert.Equal("4", Find("grenade").transform.GetChild(1).GetComponent<Text>().text);
+        NoErrors();
+    }
+
+    [Fact]
+    public void TheNextThrowIsNotCutShortByTheLastOnesWait()
+    {
+        TakeGrenade();
+        var animator = Me.transform.GetChild(0).GetChild(0).GetComponent<Animator>();
+        Run("hold Fire1", "frames 5", "release Fire1", "frames 2");
+        for (int i = 0; i < 300 && !animator.GetCurrentAnimatorStateInfo(1).IsName("idle"); i++) Run("frames 1");
+        Run("hold Fire1", "frames 2");
+        Assert.True(animator.GetCurrentAnimatorStateInfo(1).IsName("dun_zhunbei"));
+        Assert.False(animator.IsTriggerSet("tothrow"));
+        Run("release Fire1", "frames 2");
+        Assert.Equal(2, Count("shoulei_use"));
+        NoErrors();
     }
 
     [Fact]
@@ -74,6 +97,6 @@ public class GrenadeTests : GameTest
         Assert.Equal(0.2f, Me.GetHealthPct(), 3);
         Assert.Equal(1f, gameManager.GetPlayer("Player 2001").GetHealthPct());
         Assert.Equal(1, Effects("boomEffect"));
-        OnlyTheHeldGrenadeErrors();
+        NoErrors();
     }
 }

@@ -108,6 +108,36 @@ public class WeaponTests : GameTest
         Assert.Equal("2", Find("grenade").transform.GetChild(1).GetComponent<Text>().text);
         Run("axis Mouse ScrollWheel 1", "frames 1", "axis Mouse ScrollWheel 0", "frames 1");
         Assert.Equal("shoulei_use(Clone)", Names(Weapons.weaponHolder));
+        Run("press Q", "frames 10");
+        Assert.Equal("", Names(Weapons.weaponHolder));
+        Run("press Alpha3", "frames 2");
+        Assert.Equal("shoulei_use(Clone)", Names(Weapons.weaponHolder));
+        NoErrors();
+    }
+
+    /// <summary>F on a gun put down ahead, as another player's dropped gun would lie.</summary>
+    void PickUpDropped(string pickup)
+    {
+        gameManager.instance.InsObj(pickup, gameManager.instance.weaponPickupTransform[0].position, Quaternion.identity, 0, 1);
+        Run("frames 1", "press F", "frames 2");
+    }
+
+    [Fact]
+    public void AThirdGunReplacesTheGunInItsSlot()
+    {
+        StartMatch();
+        PickUpAll();
+        // With a grenade in hand, the new gun takes the first slot on the back.
+        Run("press Alpha3", "frames 45");
+        PickUpDropped("qiang_pickup");
+        Assert.Equal(("base_gun(Clone)", weaponLibrary.weaponname.base_gun), (Names(Weapons.backHolder[0]), Weapons.pack.weapon_1));
+        Assert.Single(Engine.Objects, o => o.name == "hdragon_pickup(Clone)");
+        // With the gun put away, the new gun goes to the hand and the put-away one to the ground.
+        Run("press Alpha1", "frames 45", "press Q", "frames 45");
+        PickUpDropped("hdragon_pickup");
+        Assert.Equal(("hDragon(Clone)", ""), (Names(Weapons.weaponHolder), Names(Weapons.backHolder[0])));
+        Assert.Single(Engine.Objects, o => o.name == "qiang_pickup(Clone)");
+        NoErrors();
     }
 
     [Fact]
@@ -130,6 +160,11 @@ public class WeaponTests : GameTest
         Assert.Equal("25", Find<Text>("ammo").text);
         Run("release Fire1", "frames 30");
         Assert.Equal(25, Bullets);
+        // A release behind the opened backpack stops the fire too.
+        Run("hold Fire1", "frames 10", "press Tab", "release Fire1", "frames 1");
+        int left = Bullets;
+        Run("frames 60");
+        Assert.Equal(left, Bullets);
         NoErrors();
     }
 

@@ -21,20 +21,21 @@ namespace UnityEngine.EventSystems
     public static class EventSystem
     {
         /// <summary>Drags <paramref name="dragged"/> (or the nearest parent that handles drags) onto
-        /// <paramref name="target"/>.</summary>
+        /// <paramref name="target"/>; a null target is empty space, where the raycast finds nothing.</summary>
         public static void Drag(GameObject dragged, GameObject target)
         {
             var t = dragged.transform;
             while (t != null && t.GetComponent<IBeginDragHandler>() == null) t = t.parent;
             if (t == null) return;
             var go = t.gameObject;
+            var at = target != null ? target.transform.position : t.position;
             var data = new PointerEventData
             {
-                position = target.transform.position,
+                position = at,
                 pointerCurrentRaycast = new RaycastResult { gameObject = target }
             };
             foreach (var h in go.GetComponents<IBeginDragHandler>()) h.OnBeginDrag(data);
-            data.position = target.transform.position;
+            data.position = at;
             foreach (var h in go.GetComponents<IDragHandler>()) h.OnDrag(data);
             foreach (var h in go.GetComponents<IEndDragHandler>()) h.OnEndDrag(data);
         }
