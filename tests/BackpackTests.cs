@@ -27,11 +27,7 @@ public class BackpackTests : GameTest
     {
         StartMatch();
         PickUpAll();
-        foreach (var item in more)
-        {
-            gameManager.instance.InsObj(item, gameManager.instance.weaponPickupTransform[0].position, Quaternion.identity, 0, 1);
-            Run("frames 1", "press F", "frames 1");
-        }
+        foreach (var item in more) PickUpPutDown(item);
         Run("press Tab", "frames 40");
     }
 

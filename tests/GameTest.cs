@@ -64,6 +64,13 @@ public abstract class GameTest
         for (int i = 0; i < 13; i++) Run("press F", "frames 2");
     }
 
+    /// <summary>An item put down ahead, as the master puts down a dropped one, and picked up with F.</summary>
+    protected void PickUpPutDown(string pickup)
+    {
+        gameManager.instance.InsObj(pickup, gameManager.instance.weaponPickupTransform[0].position, Quaternion.identity, 0, 1);
+        Run("frames 1", "press F", "frames 1");
+    }
+
     protected static T Private<T>(object target, string field)
     {
         for (var t = target.GetType(); t != null; t = t.BaseType)

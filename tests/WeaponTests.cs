@@ -115,13 +115,6 @@ public class WeaponTests : GameTest
         NoErrors();
     }
 
-    /// <summary>F on a gun put down ahead, as another player's dropped gun would lie.</summary>
-    void PickUpDropped(string pickup)
-    {
-        gameManager.instance.InsObj(pickup, gameManager.instance.weaponPickupTransform[0].position, Quaternion.identity, 0, 1);
-        Run("frames 1", "press F", "frames 2");
-    }
-
     [Fact]
     public void AThirdGunReplacesTheGunInItsSlot()
     {
@@ -129,12 +122,12 @@ public class WeaponTests : GameTest
         PickUpAll();
         // With a grenade in hand, the new gun takes the first slot on the back.
         Run("press Alpha3", "frames 45");
-        PickUpDropped("qiang_pickup");
+        PickUpPutDown("qiang_pickup");
         Assert.Equal(("base_gun(Clone)", weaponLibrary.weaponname.base_gun), (Names(Weapons.backHolder[0]), Weapons.pack.weapon_1));
         Assert.Single(Engine.Objects, o => o.name == "hdragon_pickup(Clone)");
         // With the gun put away, the new gun goes to the hand and the put-away one to the ground.
         Run("press Alpha1", "frames 45", "press Q", "frames 45");
-        PickUpDropped("hdragon_pickup");
+        PickUpPutDown("hdragon_pickup");
         Assert.Equal(("hDragon(Clone)", ""), (Names(Weapons.weaponHolder), Names(Weapons.backHolder[0])));
         Assert.Single(Engine.Objects, o => o.name == "qiang_pickup(Clone)");
         NoErrors();
