@@ -195,9 +195,7 @@ public class thing_UI_control : MonoBehaviour,IBeginDragHandler,IEndDragHandler,
                     GetComponentInParent<PlayerUI>().getPackComponent().objDictionary[objname]--;
                     if(eventData.pointerCurrentRaycast.gameObject.transform.parent.name == "kou1")
                     {
-                        var objDictionary = GetComponentInParent<PlayerUI>().getPackComponent().objDictionary;
-                        var myKey=eventData.pointerCurrentRaycast.gameObject.GetComponent<peijian_UI_Control>().objname;
-                        objDictionary[myKey]++;
+                        GetComponentInParent<PlayerUI>().getPackComponent().objDictionary[eventData.pointerCurrentRaycast.gameObject.GetComponent<peijian_UI_Control>().objname]++;
                     }
                     // Sets the flag PackToLook reads before it redraws the pack.
                     PackToLook.ToUpdate=true;
@@ -224,9 +222,7 @@ public class thing_UI_control : MonoBehaviour,IBeginDragHandler,IEndDragHandler,
                     GetComponentInParent<PlayerUI>().getPackComponent().objDictionary[objname]--;
                     if (eventData.pointerCurrentRaycast.gameObject.transform.parent.name == "kou1")
                     {
-                        var objDictionary = GetComponentInParent<PlayerUI>().getPackComponent().objDictionary;
-                        var myKey = eventData.pointerCurrentRaycast.gameObject.GetComponent<peijian_UI_Control>().objname;
-                        objDictionary[myKey]++;
+                        GetComponentInParent<PlayerUI>().getPackComponent().objDictionary[eventData.pointerCurrentRaycast.gameObject.GetComponent<peijian_UI_Control>().objname]++;
                     }
                     PackToLook.ToUpdate = true;
                     return;
@@ -265,9 +261,7 @@ public class thing_UI_control : MonoBehaviour,IBeginDragHandler,IEndDragHandler,
                     GetComponentInParent<PlayerUI>().getPackComponent().objDictionary[objname]--;
                     if (eventData.pointerCurrentRaycast.gameObject.transform.parent.name == "kou2")
                     {
-                        var objDictionary = GetComponentInParent<PlayerUI>().getPackComponent().objDictionary;
-                        var myKey = eventData.pointerCurrentRaycast.gameObject.GetComponent<peijian_UI_Control>().objname;
-                        objDictionary[myKey]++;
+                        GetComponentInParent<PlayerUI>().getPackComponent().objDictionary[eventData.pointerCurrentRaycast.gameObject.GetComponent<peijian_UI_Control>().objname]++;
                     }
                     PackToLook.ToUpdate = true;
                     return;
@@ -293,9 +287,7 @@ public class thing_UI_control : MonoBehaviour,IBeginDragHandler,IEndDragHandler,
                     GetComponentInParent<PlayerUI>().getPackComponent().objDictionary[objname]--;
                     if (eventData.pointerCurrentRaycast.gameObject.transform.parent.name == "kou2")
                     {
-                        var objDictionary = GetComponentInParent<PlayerUI>().getPackComponent().objDictionary;
-                        var myKey = eventData.pointerCurrentRaycast.gameObject.GetComponent<peijian_UI_Control>().objname;
-                        objDictionary[myKey]++;
+                        GetComponentInParent<PlayerUI>().getPackComponent().objDictionary[eventData.pointerCurrentRaycast.gameObject.GetComponent<peijian_UI_Control>().objname]++;
                     }
                     PackToLook.ToUpdate = true;
                     return;
@@ -326,9 +318,7 @@ public class thing_UI_control : MonoBehaviour,IBeginDragHandler,IEndDragHandler,
                     GetComponentInParent<PlayerUI>().getPackComponent().objDictionary[objname]--;
                     if (eventData.pointerCurrentRaycast.gameObject.transform.parent.name == "woba1")
                     {
-                        var objDictionary = GetComponentInParent<PlayerUI>().getPackComponent().objDictionary;
-                        var myKey = eventData.pointerCurrentRaycast.gameObject.GetComponent<peijian_UI_Control>().objname;
-                        objDictionary[myKey]++;
+                        GetComponentInParent<PlayerUI>().getPackComponent().objDictionary[eventData.pointerCurrentRaycast.gameObject.GetComponent<peijian_UI_Control>().objname]++;
                     }
                     PackToLook.ToUpdate = true;
                     return;
@@ -344,9 +334,7 @@ public class thing_UI_control : MonoBehaviour,IBeginDragHandler,IEndDragHandler,
                     GetComponentInParent<PlayerUI>().getPackComponent().objDictionary[objname]--;
                     if (eventData.pointerCurrentRaycast.gameObject.transform.parent.name == "woba1")
                     {
-                        var objDictionary = GetComponentInParent<PlayerUI>().getPackComponent().objDictionary;
-                        var myKey = eventData.pointerCurrentRaycast.gameObject.GetComponent<peijian_UI_Control>().objname;
-                        objDictionary[myKey]++;
+                        GetComponentInParent<PlayerUI>().getPackComponent().objDictionary[eventData.pointerCurrentRaycast.gameObject.GetComponent<peijian_UI_Control>().objname]++;
                     }
                     PackToLook.ToUpdate = true;
                     return;
@@ -374,9 +362,7 @@ public class thing_UI_control : MonoBehaviour,IBeginDragHandler,IEndDragHandler,
                     GetComponentInParent<PlayerUI>().getPackComponent().objDictionary[objname]--;
                     if (eventData.pointerCurrentRaycast.gameObject.transform.parent.name == "woba2")
                     {
-                        var objDictionary = GetComponentInParent<PlayerUI>().getPackComponent().objDictionary;
-                        var myKey = eventData.pointerCurrentRaycast.gameObject.GetComponent<peijian_UI_Control>().objname;
-                        objDictionary[myKey]++;
+                        GetComponentInParent<PlayerUI>().getPackComponent().objDictionary[eventData.pointerCurrentRaycast.gameObject.GetComponent<peijian_UI_Control>().objname]++;
                     }
                     PackToLook.ToUpdate = true;
                     return;
@@ -392,9 +378,7 @@ public class thing_UI_control : MonoBehaviour,IBeginDragHandler,IEndDragHandler,
                     GetComponentInParent<PlayerUI>().getPackComponent().objDictionary[objname]--;
                     if (eventData.pointerCurrentRaycast.gameObject.transform.parent.name == "woba2")
                     {
-                        var objDictionary = GetComponentInParent<PlayerUI>().getPackComponent().objDictionary;
-                        var myKey = eventData.pointerCurrentRaycast.gameObject.GetComponent<peijian_UI_Control>().objname;
-                        objDictionary[myKey]++;
+                        GetComponentInParent<PlayerUI>().getPackComponent().objDictionary[eventData.pointerCurrentRaycast.gameObject.GetComponent<peijian_UI_Control>().objname]++;
                     }
                     PackToLook.ToUpdate = true;
                     return;
@@ -422,9 +406,7 @@ public class thing_UI_control : MonoBehaviour,IBeginDragHandler,IEndDragHandler,
                     GetComponentInParent<PlayerUI>().getPackComponent().objDictionary[objname]--;
                     if (eventData.pointerCurrentRaycast.gameObject.transform.parent.name == "tuo1")
                     {
-                        var objDictionary = GetComponentInParent<PlayerUI>().getPackComponent().objDictionary;
-                        var myKey = eventData.pointerCurrentRaycast.gameObject.GetComponent<peijian_UI_Control>().objname;
-                        objDictionary[myKey]++;
+                        GetComponentInParent<PlayerUI>().getPackComponent().objDictionary[eventData.pointerCurrentRaycast.gameObject.GetComponent<peijian_UI_Control>().objname]++;
                     }
                     PackToLook.ToUpdate = true;
                     return;
@@ -440,9 +422,7 @@ public class thing_UI_control : MonoBehaviour,IBeginDragHandler,IEndDragHandler,
                     GetComponentInParent<PlayerUI>().getPackComponent().objDictionary[objname]--;
                     if (eventData.pointerCurrentRaycast.gameObject.transform.parent.name == "tuo1")
                     {
-                        var objDictionary = GetComponentInParent<PlayerUI>().getPackComponent().objDictionary;
-                        var myKey = eventData.pointerCurrentRaycast.gameObject.GetComponent<peijian_UI_Control>().objname;
-                        objDictionary[myKey]++;
+                        GetComponentInParent<PlayerUI>().getPackComponent().objDictionary[eventData.pointerCurrentRaycast.gameObject.GetComponent<peijian_UI_Control>().objname]++;
                     }
                     PackToLook.ToUpdate = true;
                     return;
@@ -470,9 +450,7 @@ public class thing_UI_control : MonoBehaviour,IBeginDragHandler,IEndDragHandler,
                     GetComponentInParent<PlayerUI>().getPackComponent().objDictionary[objname]--;
                     if (eventData.pointerCurrentRaycast.gameObject.transform.parent.name == "tuo2")
                     {
-                        var objDictionary = GetComponentInParent<PlayerUI>().getPackComponent().objDictionary;
-                        var myKey = eventData.pointerCurrentRaycast.gameObject.GetComponent<peijian_UI_Control>().objname;
-                        objDictionary[myKey]++;
+                        GetComponentInParent<PlayerUI>().getPackComponent().objDictionary[eventData.pointerCurrentRaycast.gameObject.GetComponent<peijian_UI_Control>().objname]++;
                     }
                     PackToLook.ToUpdate = true;
                     return;
@@ -488,9 +466,7 @@ public class thing_UI_control : MonoBehaviour,IBeginDragHandler,IEndDragHandler,
                     GetComponentInParent<PlayerUI>().getPackComponent().objDictionary[objname]--;
                     if (eventData.pointerCurrentRaycast.gameObject.transform.parent.name == "tuo2")
                     {
-                        var objDictionary = GetComponentInParent<PlayerUI>().getPackComponent().objDictionary;
-                        var myKey = eventData.pointerCurrentRaycast.gameObject.GetComponent<peijian_UI_Control>().objname;
-                        objDictionary[myKey]++;
+                        GetComponentInParent<PlayerUI>().getPackComponent().objDictionary[eventData.pointerCurrentRaycast.gameObject.GetComponent<peijian_UI_Control>().objname]++;
                     }
                     PackToLook.ToUpdate = true;
                     return;
@@ -518,9 +494,7 @@ public class thing_UI_control : MonoBehaviour,IBeginDragHandler,IEndDragHandler,
                 GetComponentInParent<PlayerUI>().getPackComponent().objDictionary[objname]--;
                 if (eventData.pointerCurrentRaycast.gameObject.transform.parent.name == "jing1")
                 {
-                    var objDictionary = GetComponentInParent<PlayerUI>().getPackComponent().objDictionary;
-                    var myKey = eventData.pointerCurrentRaycast.gameObject.GetComponent<peijian_UI_Control>().objname;
-                    objDictionary[myKey]++;
+                    GetComponentInParent<PlayerUI>().getPackComponent().objDictionary[eventData.pointerCurrentRaycast.gameObject.GetComponent<peijian_UI_Control>().objname]++;
                 }
                 PackToLook.ToUpdate = true;
                 return;
@@ -543,9 +517,7 @@ public class thing_UI_control : MonoBehaviour,IBeginDragHandler,IEndDragHandler,
                 GetComponentInParent<PlayerUI>().getPackComponent().objDictionary[objname]--;
                 if (eventData.pointerCurrentRaycast.gameObject.transform.parent.name == "jing2")
                 {
-                    var objDictionary = GetComponentInParent<PlayerUI>().getPackComponent().objDictionary;
-                    var myKey = eventData.pointerCurrentRaycast.gameObject.GetComponent<peijian_UI_Control>().objname;
-                    objDictionary[myKey]++;
+                    GetComponentInParent<PlayerUI>().getPackComponent().objDictionary[eventData.pointerCurrentRaycast.gameObject.GetComponent<peijian_UI_Control>().objname]++;
                 }
                 PackToLook.ToUpdate = true;
                 return;
