@@ -73,9 +73,8 @@ public class PackToLook : MonoBehaviour
         if (gun2_hou.transform.childCount != 0)
             Destroy(gun2_hou.transform.GetChild(0).gameObject);
 
-        // A weapon value of 0 means the slot is empty; then all four attachment slots for that gun
-        // are hidden.
-        if ((int)pack.weapon_1 != 0)
+        // An EMPTY weapon slot hides all four attachment slots for that gun.
+        if (pack.weapon_1 != weaponLibrary.weaponname.EMPTY)
         {
             GameObject item = Instantiate(weapon_ui_item, weapon_1_transform);
             // The last argument is the slot number (1 or 2) passed on to the weapon UI item.
@@ -164,7 +163,7 @@ public class PackToLook : MonoBehaviour
             gun1_hou.SetActive(false);
         }
         // Same layout as slot 1, using backHolder[1] when slot 2 is not the equipped gun.
-        if ((int)pack.weapon_2 != 0)
+        if (pack.weapon_2 != weaponLibrary.weaponname.EMPTY)
         {
             GameObject item = Instantiate(weapon_ui_item, weapon_2_transform);
             item.GetComponent<gun_UI_Control>().setUp(pack.weapon_2, weaponLibrary.instance.GetCurrentobj(pack.weapon_2).GetComponent<WeaponGraphics>().pickUpObj.name, 2);

@@ -2,16 +2,16 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Holds the two weapon slots; 0 is the default enum value for an empty slot.
+/// Holds the two weapon slots; EMPTY marks an empty slot.
 /// </summary>
 public class backPack : MonoBehaviour {
     public Dictionary<string, int> objDictionary;
-    public weaponLibrary.weaponname weapon_1 = 0;
-    public weaponLibrary.weaponname weapon_2 = 0;
+    public weaponLibrary.weaponname weapon_1 = weaponLibrary.weaponname.EMPTY;
+    public weaponLibrary.weaponname weapon_2 = weaponLibrary.weaponname.EMPTY;
     void Start()
     {
         objDictionary = new Dictionary<string, int>();
-        weapon_1 = weapon_2 = 0;
+        weapon_1 = weapon_2 = weaponLibrary.weaponname.EMPTY;
     }
 
     /// <summary>
