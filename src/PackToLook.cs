@@ -241,14 +241,14 @@ public class PackToLook : MonoBehaviour
             gun2_zhong.SetActive(false);
             gun2_hou.SetActive(false);
         }
-        // Each key is a Resources path; a key that is not a loadable prefab makes iten null and
+        // Each key is a Resources path; a key that is not a loadable prefab leaves prefab null and
         // the tag check throws.
         foreach (KeyValuePair<string, int> pair in pack.objDictionary)
         {
-            GameObject iten = Resources.Load(pair.Key) as GameObject;
-            if (iten.gameObject.tag == "bullet")
+            GameObject prefab = Resources.Load(pair.Key) as GameObject;
+            if (prefab.tag == "bullet")
             {
-                GameObject bullet = iten.GetComponent<bullet_base>().sourseOBJ.gameObject;
+                GameObject bullet = prefab.GetComponent<bullet_base>().sourseOBJ;
                 int num = bullet.GetComponent<SceneObjectPlay>().num;
                 string nickname = bullet.GetComponent<SceneObjectPlay>().NickName;
                 string information = bullet.GetComponent<SceneObjectPlay>().information;
@@ -257,7 +257,7 @@ public class PackToLook : MonoBehaviour
                 // example, 65 rounds with num 30 gives two stacks of 30 and one of 5.
                 int filenum = pair.Value / num;
                 int lastfilenum = pair.Value % num;
-                string Name = iten.GetComponent<bullet_base>().sourseOBJ.name;
+                string Name = prefab.GetComponent<bullet_base>().sourseOBJ.name;
                 for (int i = 0; i < filenum; i++)
                 {
                     GameObject item = Instantiate(thing_ui_Item, parent);
@@ -270,9 +270,9 @@ public class PackToLook : MonoBehaviour
                     GameObject item = Instantiate(thing_ui_Item, parent);
                     item.GetComponentInChildren<thing_UI_control>().setUp(pair.Key, nickname, Name, lastfilenum, information, co);
                 }
-            }else if (iten.gameObject.tag == "boom")
+            }else if (prefab.tag == "boom")
             {
-                GameObject boom = iten.GetComponent<grenade_base>().sourceOBJ.gameObject;
+                GameObject boom = prefab.GetComponent<grenade_base>().sourceOBJ;
                 // Grenades stack at most 3 per entry; for example, 7 gives 3, 3 and 1.
                 int num = 3;
                 string nickname = boom.GetComponent<SceneObjectPlay>().NickName;
@@ -280,7 +280,7 @@ public class PackToLook : MonoBehaviour
                 Color co = boom.GetComponent<SceneObjectPlay>().color;
                 int filenum = pair.Value / num;
                 int lastfilenum = pair.Value % num;
-                string Name = iten.GetComponent<grenade_base>().sourceOBJ.name;
+                string Name = prefab.GetComponent<grenade_base>().sourceOBJ.name;
                 for (int i = 0; i < filenum; i++)
                 {
                     GameObject item = Instantiate(thing_ui_Item, parent);
@@ -291,11 +291,11 @@ public class PackToLook : MonoBehaviour
                     GameObject item = Instantiate(thing_ui_Item, parent);
                     item.GetComponentInChildren<thing_UI_control>().setUp(pair.Key, nickname, Name, lastfilenum, information, co);
                 }
-            }else if (iten.gameObject.tag == "Pickuppeijian")
+            }else if (prefab.tag == "Pickuppeijian")
             {
-                string nickname = iten.GetComponent<SceneObjectPlay>().NickName;
-                string information = iten.GetComponent<SceneObjectPlay>().information;
-                Color co = iten.GetComponent<SceneObjectPlay>().color;
+                string nickname = prefab.GetComponent<SceneObjectPlay>().NickName;
+                string information = prefab.GetComponent<SceneObjectPlay>().information;
+                Color co = prefab.GetComponent<SceneObjectPlay>().color;
                 // Attachments never stack: each one gets its own entry with count 1, and the key
                 // is used as the display name.
                 for (int i = 0; i < pair.Value; i++)

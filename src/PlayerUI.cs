@@ -217,7 +217,7 @@ public class PlayerUI : MonoBehaviour
         {
             foreach (KeyValuePair<string, int> obj in backpack.objDictionary)
             {
-                if ((Resources.Load(obj.Key) as GameObject).gameObject.tag == "boom")
+                if ((Resources.Load(obj.Key) as GameObject).tag == "boom")
                 {
                     hasGrenade = true;
 
@@ -243,7 +243,7 @@ public class PlayerUI : MonoBehaviour
         {
             foreach (KeyValuePair<string, int> obj in backpack.objDictionary)
             {
-                if ((Resources.Load(obj.Key) as GameObject).gameObject.tag == "medicine" && obj.Value > 0)
+                if ((Resources.Load(obj.Key) as GameObject).tag == "medicine" && obj.Value > 0)
                 {
                     hasMedicine = true;
 

@@ -170,7 +170,7 @@ public class WeaponManager : Photon.PunBehaviour, IPunObservable
 
             foreach (KeyValuePair<string, int> pair in pack.objDictionary)
             {
-                if ((Resources.Load(pair.Key) as GameObject).gameObject.tag == "boom"  && pair.Value != 0)
+                if ((Resources.Load(pair.Key) as GameObject).tag == "boom"  && pair.Value != 0)
                 {
                     grenadeList.Add(pair.Key);
                 }
@@ -255,7 +255,7 @@ public class WeaponManager : Photon.PunBehaviour, IPunObservable
 
             foreach (KeyValuePair<string, int> pair in pack.objDictionary)
             {
-                if ((Resources.Load(pair.Key) as GameObject).gameObject.tag == "boom" &&  pair.Value > 0)
+                if ((Resources.Load(pair.Key) as GameObject).tag == "boom" &&  pair.Value > 0)
                 {
                     grenadeList.Add(pair.Key);
                 }
@@ -662,7 +662,7 @@ public class WeaponManager : Photon.PunBehaviour, IPunObservable
         }
         else
         {
-            newweapon.gameObject.layer = 0;
+            newweapon.layer = 0;
         }
 
         hasGun = true;

@@ -128,7 +128,7 @@ public class gameManager : Photon.PunBehaviour {
             GameObject g = PhotonNetwork.InstantiateSceneObject(name, position, rot, group, null);
             // Tag is checked on the prefab in Resources; non-weapon pickups carry a count on
             // SceneObjectPlay.
-            if (((GameObject)(Resources.Load(name))).gameObject.tag != "Pickupweapon")
+            if (((GameObject)Resources.Load(name)).tag != "Pickupweapon")
             {
                 g.GetComponent<SceneObjectPlay>().num = num;
             }
@@ -192,7 +192,7 @@ public class gameManager : Photon.PunBehaviour {
     }
 
     public void SetEventPlay(string t) {
-        GameObject g = (GameObject)Instantiate(eventCanva, eventOption);
+        GameObject g = Instantiate(eventCanva, eventOption);
         // Lifetime of 2s matches the text fade in eventSet.
         Destroy(g,2f);
         g.GetComponent<eventSet>().setup(t);

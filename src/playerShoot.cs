@@ -150,7 +150,7 @@ public class playerShoot : Photon.PunBehaviour
 
                 if (photonView.isMine)
                 {
-                    weaponPlate.gameObject.transform.LookAt(weaponPlate.gameObject.transform.position + cam.transform.rotation * Vector3.forward,
+                    weaponPlate.transform.LookAt(weaponPlate.transform.position + cam.transform.rotation * Vector3.forward,
                     cam.transform.rotation * Vector3.up);
                 }
             }
@@ -254,7 +254,7 @@ public class playerShoot : Photon.PunBehaviour
         weaponManager.pack.objDictionary[_name]--;
         PackToLook.ToUpdate = true;
 
-        weaponManager.weaponHolder.GetChild(0).gameObject.transform.LookAt(weaponPlate.gameObject.transform.position + cam.transform.rotation * Vector3.forward,
+        weaponManager.weaponHolder.GetChild(0).gameObject.transform.LookAt(weaponPlate.transform.position + cam.transform.rotation * Vector3.forward,
                     cam.transform.rotation * Vector3.up);
 
 
