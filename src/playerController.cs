@@ -210,9 +210,9 @@ public class playerController : MonoBehaviour
             }
         }
         // Mouse X yaws the whole body; mouse Y pitches only the camera, scaled the same way.
-        Vector3 mouse_Y = new Vector3(0, _mouseX, 0f) * lookSensitivity;
+        Vector3 _rotation = new Vector3(0, _mouseX, 0f) * lookSensitivity;
 
-        motor.Rotate(mouse_Y);
+        motor.Rotate(_rotation);
 
         float camRot = _mouseY * lookSensitivity;
 

@@ -13,12 +13,12 @@ public class scoreBoard : MonoBehaviour
         // is shown.
         foreach(Player _player in gameManager.GetAllPlayers())
         {
-            GameObject playerScoreboardItem1 = Instantiate(playerScoreboardItem,playerScoreboardList);
-            PlayerScoreboardItem PlayerScoreboardItem = playerScoreboardItem1.GetComponent<PlayerScoreboardItem>();
+            GameObject itemGO = Instantiate(playerScoreboardItem,playerScoreboardList);
+            PlayerScoreboardItem item = itemGO.GetComponent<PlayerScoreboardItem>();
             // A prefab without PlayerScoreboardItem still adds an empty row.
-            if(PlayerScoreboardItem != null)
+            if(item != null)
             {
-                PlayerScoreboardItem.Setup(_player.username, _player.kills, _player.deaths);
+                item.Setup(_player.username, _player.kills, _player.deaths);
             }
         }
     }
