@@ -50,7 +50,7 @@ public class WeaponManager : Photon.PunBehaviour, IPunObservable
         backHolder.Add(transform.GetChild(0).GetChild(0).GetComponent<optionsReturn>().backOne.transform);
         backHolder.Add(transform.GetChild(0).GetChild(0).GetComponent<optionsReturn>().backTwo.transform);
 
-        if (base.photonView.isMine)
+        if (photonView.isMine)
         {
             playerUI = GetComponent<playerSetup>().playerUIinstance.GetComponent<PlayerUI>();
         }
@@ -656,7 +656,7 @@ public class WeaponManager : Photon.PunBehaviour, IPunObservable
         }
 
         //Finish our graphics layer
-        if (this.photonView.isMine)
+        if (photonView.isMine)
         {
             Util.SetLayerRecursively(newweapon, LayerMask.NameToLayer(weaponLayerName));
         }

@@ -12,7 +12,7 @@ public class bullet_base : Photon.PunBehaviour {
     public GameObject Effect;
 
     private string remoteLayerName = "RemotePlayer";
-    private string localLaerName = "LocalPlayer";
+    private string localLayerName = "LocalPlayer";
 
     [HideInInspector]
     public string sourceName;
